@@ -724,7 +724,7 @@ namespace IBuilder
             }
         }
 
-        private void openPackageToolStripMenuItem_Click(object sender, EventArgs e)
+        internal void openPackageToolStripMenuItem_Click(object sender, EventArgs e)
         {
             var ofDialog = new OpenFileDialog();
             ofDialog.Filter = "XML files (*.xml;)|*.xml;";

@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using WinApiTools;
+using Shortcut = IBuilder.Data.Shortcut;
 
 namespace IBuilder
 {

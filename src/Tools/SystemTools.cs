@@ -4,7 +4,7 @@ using System.Security.Principal;
 using System.Text.RegularExpressions;
 
 namespace IBuilder.Tools {
-    class SystemTools {
+    static class SystemTools {
         /// <summary>
         /// Under UAC a non-elevated process has a filtered token, so this returns false for
         /// administrators until the process is elevated.
@@ -44,7 +44,7 @@ namespace IBuilder.Tools {
         /// Strips every character invalid in a file name, for example "a:b?.txt" becomes "ab.txt".
         /// An all-invalid name gives "".
         /// </summary>
-        internal static string CleanupFileName(string name){
+        internal static string CleanupFileName(this string name){
             string regexSearch = new string(Path.GetInvalidFileNameChars());
             Regex r = new Regex(string.Format("[{0}]", Regex.Escape(regexSearch)));
             return r.Replace(name, "");

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+
+namespace IBuilder.Data
+{
+    /// <summary>
+    /// One installer package: what the builders write into the MSI or the setup EXE. The bool
+    /// options are bound to FormBuild's check boxes, so they are properties.
+    /// </summary>
+    public class Package
+    {
+        public string Id { get; set; }
+        public string UpgradeCode { get; set; }
+        public string Language { get; set; }
+        public string Name { get; set; }
+        public string Version { get; set; } = "1.0.0";
+        public string Manufacturer { get; set; } = "My Company";
+        public string Description { get; set; }
+        public List<FeatureItem> Features { get; set; } = new List<FeatureItem>();
+
+        public bool DoNotRegister { get; set; }
+        public bool PerUser { get; set; }
+        public bool Is64bit { get; set; }
+        public bool DlgCustomize { get; set; }
+        public bool DlgSelectFolder { get; set; }
+        public bool MinimalUI { get; set; }
+        public bool InstallPrompt { get; set; }
+        public bool Debug { get; set; }
+
+        /// <summary>
+        /// The package path of the first folder named [ProductName] (the install folder), for
+        /// example "ProgramFilesFolder\[ProductName]", or null when no feature has one.
+        /// </summary>
+        public string FindInstallDir()
+        {
+            foreach (var feature in Features)
+            {
+                foreach (var dir in feature.EnumerateDirs())
+                {
+                    if (dir.Name == "[ProductName]")
+                        return feature.GetDirPath(dir);
+                }
+            }
+            return null;
+        }
+    }
+}
