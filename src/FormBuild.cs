@@ -302,7 +302,7 @@ namespace IBuilder
             {
                 try
                 {
-                    OpenInExplorer(outpath + buildnow);
+                    OpenInExplorer(outpath + "_sib" + buildnow);
                 }
                 catch (Exception) { }
             }
@@ -489,12 +489,12 @@ namespace IBuilder
 
         private void openEXE_Click(object sender, EventArgs e)
         {
-            OpenInExplorer(outpath + ".exe");
+            OpenInExplorer(outpath + "_sib.exe");
         }
 
         private void openMSI_Click(object sender, EventArgs e)
         {
-            OpenInExplorer(outpath + ".msi");
+            OpenInExplorer(outpath + "_sib.msi");
         }
 
         private void OpenInExplorer(string path)
