@@ -120,7 +120,9 @@ namespace IBuilder.Tests
                     return;
                 handled.Add(modal);
                 seen.Add(modal.GetType().Name + ": " + MessageText(modal));
-                queue.Dequeue()(modal);
+                // Run outside the tick, so a window the handler opens is answered too.
+                var handler = queue.Dequeue();
+                modal.BeginInvoke(new Action(() => handler(modal)));
             };
             timer.Start();
             return seen;
@@ -133,6 +135,32 @@ namespace IBuilder.Tests
             if (field != null)
                 return (string)field.GetValue(form);
             return string.Join(" ", form.Controls.OfType<Label>().Select(l => l.Text));
+        }
+
+        /// <summary>Types the path into a file dialog's name box and presses Open (or Save).</summary>
+        public static Action<Form> ChooseFile(string path)
+        {
+            return f =>
+            {
+                f.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = path;
+                f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+            };
+        }
+
+        /// <summary>The file types a file dialog offers.</summary>
+        public static string FileTypes(Form dialog)
+        {
+            return dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox)).Text;
+        }
+
+        /// <summary>A small silent installer built with makensis.</summary>
+        public static string NsisInstaller(string dir, string name)
+        {
+            string exe = Path.Combine(dir, name + ".exe");
+            File.WriteAllText(Path.Combine(dir, name + ".nsi"), "OutFile \"" + exe + "\"\nSilentInstall silent\nSection\nSectionEnd\n");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("makensis", "-V1 \"" + Path.Combine(dir, name + ".nsi") + "\"") { UseShellExecute = false }).WaitForExit();
+            File.Delete(Path.Combine(dir, name + ".nsi"));
+            return exe;
         }
 
         public static Action<Form> Reply(DialogResult result)
