@@ -97,7 +97,7 @@ namespace IBuilder
             // Sibling names are compared case-insensitively, and the node being edited is among
             // the siblings. So a label that differs from the current name only in case finds the
             // node itself and is rejected.
-            DirItem ds = (e.Node.Parent.Tag as DirItem).DirItems.Find(dsc => string.Compare(name, dsc.Name, true) == 0);
+            DirItem ds = ((e.Node.Parent.Tag as DirItem)?.DirItems ?? diritems).Find(dsc => string.Compare(name, dsc.Name, true) == 0);
             if (ds == null)
             {
                 d.Name = name;

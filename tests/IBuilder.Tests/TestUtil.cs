@@ -66,7 +66,8 @@ namespace IBuilder.Tests
             }
             catch (TargetInvocationException ex)
             {
-                throw ex.InnerException;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
             }
         }
 
@@ -122,7 +123,20 @@ namespace IBuilder.Tests
                 seen.Add(modal.GetType().Name + ": " + MessageText(modal));
                 // Run outside the tick, so a window the handler opens is answered too.
                 var handler = queue.Dequeue();
-                modal.BeginInvoke(new Action(() => handler(modal)));
+                modal.BeginInvoke(new Action(() =>
+                {
+                    try
+                    {
+                        handler(modal);
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failing handler closes its window, so the test goes on to fail.
+                        seen.Add("exception: " + ex);
+                        Console.WriteLine(ex);
+                        modal.DialogResult = DialogResult.Cancel;
+                    }
+                }));
             };
             timer.Start();
             return seen;
