@@ -172,5 +172,39 @@ namespace IBuilder.Tests
             Registry.CurrentUser.DeleteSubKeyTree(Uninstall + key);
             CloseMain(form);
         }
+    
+        [Fact]
+        public void AnHttpInstallerIsDownloadedThenItsScriptRecorded()
+        {
+            NewDataDir();
+            var form = StartMain();
+            OpenActions(form, "InstallActions");
+            byte[] installer = File.ReadAllBytes(NsisInstaller(TempDir(), "web"));
+            var listener = new System.Net.HttpListener();
+            int port = 18000 + new Random().Next(1000);
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            listener.BeginGetContext(r =>
+            {
+                var ctx = listener.EndGetContext(r);
+                ctx.Response.ContentLength64 = installer.Length;
+                ctx.Response.OutputStream.Write(installer, 0, installer.Length);
+                ctx.Response.Close();
+            }, null);
+            var action = new IntAction { ActionType = IntActionType.InstallApp, TargetPath = "http://127.0.0.1:" + port + "/web.exe", External = true, Parameters = "/S" };
+            var act = new FormActInstall(action);
+            act.Show();
+            Get<RadioButton>(act, "radioButtonScript").Checked = true;
+            var seen = Answer(f => { });
+            Click(act, "buttonEditScript_Click");
+            Click(act, "buttonOK_Click");
+            listener.Stop();
+            Assert.Contains("FormDownload", seen.Single());
+            Assert.Equal(installer.Length, new FileInfo(Path.Combine(Path.GetTempPath(), action.Id, "web.exe")).Length);
+            Assert.True(action.UseScript);
+            Assert.Contains("RUN web.exe", System.Text.Encoding.UTF8.GetString(Dorsalin.Tools.SerializeTools.Decompress(action.Script)));
+            act.Close();
+            CloseMain(form);
+        }
     }
 }
