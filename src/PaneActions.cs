@@ -14,7 +14,6 @@ namespace IBuilder
     internal class PaneActions : Dorsalin.Controls.PaneBase
     {
         List<IntAction> actions;
-        bool onInstall;
 
         private ToolStrip toolStrip1;
         private ToolStripDropDownButton toolStripButtonAdd;
@@ -35,7 +34,6 @@ namespace IBuilder
         public PaneActions(List<IntAction> actions, bool onInstall)
         {
             this.actions = actions;
-            this.onInstall = onInstall;
             InitializeComponent();
             LoadData();
         }
