@@ -137,7 +137,7 @@ namespace IBuilder
             linkLabelInstaller.Text = installerinfo.Name;
             // The link is added only when the installer info supplies one. buttonParams_Click uses
             // the link count to choose between refilling parameters and offering the preset list.
-            if (installerinfo.Link != "")
+            if (!string.IsNullOrEmpty(installerinfo.Link))
                 linkLabelInstaller.Links.Add(0, linkLabelInstaller.Text.Length, installerinfo.Link);
 
             if (updateparams)

@@ -324,7 +324,7 @@ namespace IBuilder
                             if(MessageBox.Show(string.Format("Failed to load {1}. {0}. Remove {1} from list?", pkgitem.LoadState, pkgitem.Name), Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                             {
                                 GlobalConfig.Config.PackageItems.Remove((PackageItem)node.Tag);
-                                treeView1.Nodes.Remove(node);
+                                node.Remove();
                             }
                             treeView1.SelectedNode = treeView1.Nodes[0];
                             return;
@@ -548,7 +548,7 @@ namespace IBuilder
                 GlobalConfig.Config.PackageItems.Remove(pkgi);
                 GlobalConfig.SelectedPackageItem = null;
                 GlobalConfig.SelectedFeature = null;
-                treeView1.Nodes.Remove(treeView1.SelectedNode);
+                treeView1.SelectedNode.Remove();
                 
             }
             else if (treeView1.SelectedNode.Tag is FeatureItem)
@@ -559,7 +559,7 @@ namespace IBuilder
                 }
                 GlobalConfig.SelectedPackage.Features.Remove(GlobalConfig.SelectedFeature);
                 GlobalConfig.SelectedFeature = null;
-                treeView1.Nodes.Remove(treeView1.SelectedNode);
+                treeView1.SelectedNode.Remove();
             }
         }
 

@@ -101,6 +101,7 @@ namespace IBuilder
             if (ds == null)
             {
                 d.Name = name;
+                e.Node.Name = name;
             }
             else
             {
@@ -207,7 +208,7 @@ namespace IBuilder
                 return;
             DirItem d = (DirItem)treeView1.SelectedNode.Tag;
             RemoveDirItem(diritems, d);
-            treeView1.Nodes.Remove(treeView1.SelectedNode);
+            treeView1.SelectedNode.Remove();
 
             // With the node gone there is no current folder, so the list is emptied too.
             treeView1.SelectedNode = null;

@@ -192,7 +192,7 @@ namespace IBuilder
                 return;
             var parent = treeView1.SelectedNode.Parent.Tag as RegKeyItem;
             (parent == null ? regkeys : parent.RegKeyItems).Remove(key);
-            treeView1.Nodes.Remove(treeView1.SelectedNode);
+            treeView1.SelectedNode.Remove();
             listView1.Items.Clear();
         }
 

@@ -113,6 +113,7 @@ namespace IBuilder
             new XDocument(new XElement(wix + "Wix", product)).Save(wxs);
             string msi = IsModule ? Path.Combine(workDir, "module.msi") : outPath;
             Run("wixl", string.Format("-a {0} -o \"{1}\" \"{2}\"", package.Is64bit ? "x64" : "x86", Path.GetFullPath(msi), wxs), workDir);
+            FixRegistry(msi);
             if (IsModule)
                 BuildModule(msi);
         }
@@ -287,6 +288,24 @@ namespace IBuilder
         }
 
         /// <summary>
+        /// wixl puts a # before every string value that begins with #, RegistryData's forms too:
+        /// the Registry table is exported, that # taken off, and imported back.
+        /// </summary>
+        void FixRegistry(string msi)
+        {
+            var latin1 = Encoding.GetEncoding("ISO-8859-1");
+            var lines = Capture("msiinfo", string.Format("export \"{0}\" Registry", msi)).Replace("\r", "").Split('\n').Where(l => l.Length > 0).ToList();
+            if (lines.Count <= 3)
+                return;
+            var rows = lines.Skip(3).Select(l => l.Split('\t')).ToList();
+            foreach (var row in rows.Where(r => r[4].StartsWith("##")))
+                row[4] = row[4].Substring(1);
+            string idt = Path.Combine(workDir, "Registry.idt");
+            File.WriteAllText(idt, string.Join("\r\n", lines.Take(3).Concat(rows.Select(r => string.Join("\t", r)))) + "\r\n", latin1);
+            Run("msibuild", string.Format("\"{0}\" -i \"{1}\"", msi, idt));
+        }
+
+        /// <summary>
         /// The action as a deferred custom action after the one before it, run on the feature's
         /// install (or removal) under its conditions. Returns its id; null for an empty action.
         /// </summary>
@@ -356,7 +375,10 @@ namespace IBuilder
             var seq = product.Element(wix + "InstallExecuteSequence");
             if (seq == null)
                 product.Add(seq = new XElement(wix + "InstallExecuteSequence"));
-            seq.Add(new XElement(wix + "Custom", new XAttribute("Action", id), new XAttribute("After", after), condition));
+            // wixl puts a chain after InstallInitialize behind one after InstallFiles, so each action gets its number.
+            var prev = seq.Elements().FirstOrDefault(c => (string)c.Attribute("Action") == after);
+            int number = prev != null ? (int)prev.Attribute("Sequence") + 1 : after == "InstallFiles" ? 4001 : 1501;
+            seq.Add(new XElement(wix + "Custom", new XAttribute("Action", id), new XAttribute("Sequence", number), condition));
             sequence.Add(new[] { id, after, condition });
             return id;
         }

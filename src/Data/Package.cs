@@ -1,16 +1,19 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace IBuilder.Data
 {
     /// <summary>
     /// One installer package: what the builders write into the MSI or the setup EXE. The bool
-    /// options are bound to FormBuild's check boxes, so they are properties.
+    /// options are bound to FormBuild's check boxes, so they are properties. A new package gets its
+    /// own identity; a loaded one keeps the one in its file.
     /// </summary>
     public class Package
     {
-        public string Id { get; set; }
-        public string UpgradeCode { get; set; }
-        public string Language { get; set; }
+        public string Id { get; set; } = Guid.NewGuid().ToString("B").ToUpper();
+        public string UpgradeCode { get; set; } = Guid.NewGuid().ToString("B").ToUpper();
+        public string Language { get; set; } = Thread.CurrentThread.CurrentCulture.Name;
         public string Name { get; set; }
         public string Version { get; set; } = "1.0.0";
         public string Manufacturer { get; set; } = "My Company";

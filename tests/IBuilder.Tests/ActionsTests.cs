@@ -78,6 +78,21 @@ namespace IBuilder.Tests
             Assert.Equal(other, actions[1].TargetPath);
             Assert.Equal("VersionNT >= 601", actions[1].Condition);
 
+            // An EXE that is no known installer: "..." offers the preset list.
+            string unknown = Path.Combine(dir, "tool.exe");
+            File.WriteAllText(unknown, "not an installer");
+            string preset = null;
+            Answer(f =>
+            {
+                Click(f, "selectExternalFileToolStripMenuItem_Click");
+                Click(f, "buttonParams_Click");
+                ShownMenu().Items.Cast<ToolStripItem>().First(i => i.Text == "Inno Setup Installer").PerformClick();
+                preset = Get<TextBox>(f, "textBoxParameters").Text;
+                f.DialogResult = DialogResult.Cancel;
+            }, ChooseFile(unknown));
+            Click(pane, "installAppToolStripMenuItem_Click");
+            Assert.Equal("/VERYSILENT /SUPPRESSMSGBOXES /NORESTART", preset);
+
             var list = Get<ListView>(pane, "listView1");
             list.Items[1].Selected = true;
             Click(pane, "toolStripButtonUp_Click");

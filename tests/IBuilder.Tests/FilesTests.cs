@@ -86,6 +86,11 @@ namespace IBuilder.Tests
             Assert.Equal("DesktopFolder", GlobalConfig.SelectedFeature.DirItems[1].Name);
             Rename(Node(pane, "DesktopFolder"), "StartupFolder");
             Assert.Equal("StartupFolder", GlobalConfig.SelectedFeature.DirItems[1].Name);
+            menu = new ToolStripMenuItem();
+            Call(pane, "AddSysFoldersMenu", menu);
+            offered = menu.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToList();
+            Assert.Contains("DesktopFolder", offered);
+            Assert.DoesNotContain("StartupFolder", offered);
             var second = Node(pane, "ProgramFilesFolder", "[ProductName]").Nodes[1];
             Rename(second, "new folder #1");
             Assert.Equal("New Folder #2", app.DirItems[1].Name);
@@ -99,6 +104,7 @@ namespace IBuilder.Tests
             Answer(Reply(DialogResult.Yes));
             Click(pane, "DeleteFolderMenuItem_Click");
             Assert.Equal(new[] { "New Folder #1" }, app.DirItems.Select(d => d.Name));
+            Assert.Single(Node(pane, "ProgramFilesFolder", "[ProductName]").Nodes);
             CloseMain(form);
         }
 

@@ -73,6 +73,10 @@ namespace IBuilder.Tests
             var custom = GlobalConfig.Config.PackageItems[1].Package;
             Assert.Equal(@"ProgramFilesFolder\[ProductName]", custom.FindInstallDir());
             Assert.Single(custom.Features);
+            var second = GlobalConfig.Config.PackageItems[2].Package;
+            Assert.NotEqual(custom.Id, second.Id);
+            Assert.NotEqual(custom.UpgradeCode, second.UpgradeCode);
+            Assert.Contains("<UpgradeCode>" + custom.UpgradeCode + "</UpgradeCode>", File.ReadAllText(GlobalConfig.Config.PackageItems[1].Path));
 
             Click(new PaneRoot(), "buttonExample_Click");
             var copies = GlobalConfig.Config.PackageItems.Where(p => p.Name.StartsWith("Quick Start Example")).Select(p => p.Package).ToList();
@@ -94,6 +98,7 @@ namespace IBuilder.Tests
             Click(new PaneRoot(), "buttonCustom_Click");
             var package = GlobalConfig.Config.PackageItems.Last().Package;
             Assert.Equal("New Package", package.Name);
+            Assert.Contains("<Id>" + package.Id + "</Id>", File.ReadAllText(GlobalConfig.Config.PackageItems.Last().Path));
             Assert.Equal(@"ProgramFilesFolder\[ProductName]", package.FindInstallDir());
             Assert.Equal("Files", Tree(form).SelectedNode.Name);
             CloseMain(form);
@@ -147,20 +152,26 @@ namespace IBuilder.Tests
             var tree = Tree(form);
             Call(form, "NewCustom");
             var item = GlobalConfig.SelectedPackageItem;
-            tree.SelectedNode = tree.SelectedNode.Nodes[0];
+            Call(form, "NewCustom");
+            tree.SelectedNode = tree.Nodes[0].Nodes[1].Nodes[0];
             Answer(Reply(DialogResult.OK));
             Call(form, "Delete");
             Assert.Empty(item.Package.Features);
+            Assert.Empty(tree.Nodes[0].Nodes[1].Nodes);
 
             tree.SelectedNode = tree.Nodes[0].Nodes[1];
             var seen = Answer(Reply(DialogResult.OK));
             Call(form, "Delete");
             Assert.Contains("Package 'New Package' will be deleted.", seen[0]);
             Assert.False(Directory.Exists(Path.GetDirectoryName(item.Path)));
+            Assert.Equal(new[] { "Quick Start Example", "New Package #2" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            tree.SelectedNode = tree.Nodes[0].Nodes[1].Nodes[0].Nodes["Registry"];
             CloseMain(form);
 
             form = StartMain();
-            Assert.Equal(new[] { "Quick Start Example" }, GlobalConfig.Config.PackageItems.Select(p => p.Name));
+            Assert.Equal(new[] { "Quick Start Example", "New Package #2" }, GlobalConfig.Config.PackageItems.Select(p => p.Name));
+            Assert.Equal("Registry", Tree(form).SelectedNode.Name);
+            Assert.Equal("New Package #2", Tree(form).SelectedNode.Parent.Parent.Text);
             CloseMain(form);
         }
 

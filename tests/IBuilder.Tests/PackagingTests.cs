@@ -38,6 +38,10 @@ namespace IBuilder.Tests
             var key = new RegKeyItem("Example");
             key.Values.Add(new RegValueItem { Name = "Path", Type = RegValueType.String, Data = "[ProductName]" });
             key.Values.Add(new RegValueItem { Name = "Count", Type = RegValueType.DWord, Data = "7" });
+            key.Values.Add(new RegValueItem { Name = "Home", Type = RegValueType.ExpandString, Data = @"%USERPROFILE%\acme" });
+            key.Values.Add(new RegValueItem { Name = "Bytes", Type = RegValueType.Binary, Data = "0A 0B 0C" });
+            key.Values.Add(new RegValueItem { Name = "Pick", Type = RegValueType.String, Data = "#1 pick" });
+            key.Values.Add(new RegValueItem { Name = "List", Type = RegValueType.MultiString, Data = "a\r\nb" });
             var software = new RegKeyItem("Software");
             software.RegKeyItems.Add(key);
             var hklm = new RegKeyItem("HKEY_LOCAL_MACHINE");
@@ -47,8 +51,10 @@ namespace IBuilder.Tests
             var extra = new FeatureItem { Name = "Extra" };
             extra.ImportFileToTempFolder(Path.Combine(dir, "setup.exe"), false);
             extra.IntActionsOnInstall.Add(new IntAction { ActionType = IntActionType.InstallApp, TargetPath = @"TempFolder\setup.exe", Parameters = "/S", FailOnError = true });
+            extra.IntActionsOnInstall.Add(new IntAction { ActionType = IntActionType.InstallApp, External = true, TargetPath = @"C:\Tools\more.exe" });
             extra.IntActionsOnUninstall.Add(new IntAction { ActionType = IntActionType.UninstallApp, External = true, TargetPath = @"C:\Tools\remove.exe", Parameters = "/quiet", AppKey = "Other", Version = "2.0" });
-            var package = new Package { Name = "My App", Id = "{" + Guid.NewGuid().ToString().ToUpper() + "}", UpgradeCode = "{" + Guid.NewGuid().ToString().ToUpper() + "}", Language = "en-US", Version = "1.2.3", Manufacturer = "Me" };
+            extra.IntActionsOnUninstall.Add(new IntAction { ActionType = IntActionType.UninstallApp, External = true, TargetPath = @"C:\Tools\clean.exe" });
+            var package = new Package { Name = "My App", Language = "en-US", Version = "1.2.3", Manufacturer = "Me" };
             package.Features.Add(main);
             package.Features.Add(extra);
             GlobalConfig.Config = new Data.Config.AppConfig();
@@ -86,6 +92,12 @@ namespace IBuilder.Tests
             return output;
         }
 
+        /// <summary>The MSI's ProductCode and UpgradeCode rows.</summary>
+        static string Identity(string msi)
+        {
+            return string.Join("\n", Msiinfo("export \"" + msi + "\" Property").Split('\n').Where(l => l.StartsWith("ProductCode") || l.StartsWith("UpgradeCode")));
+        }
+
         static FormBuild Open(Package package, string buildnow = null)
         {
             var form = new FormBuild(package, buildnow);
@@ -114,6 +126,8 @@ namespace IBuilder.Tests
             string registry = Msiinfo("export \"" + msi + "\" Registry");
             Assert.Contains("Software\\Example\tCount\t#7", registry);
             Assert.Contains("Software\\Example\tPath\t[ProductName]", registry);
+            foreach (var data in new[] { "Home\t#%%USERPROFILE%\\acme", "Bytes\t#x0A0B0C", "Pick\t##1 pick", "List\t[~]a[~]b[~]" })
+                Assert.Contains("Software\\Example\t" + data + "\t", registry);
             Assert.Contains("My App", Msiinfo("export \"" + msi + "\" Shortcut"));
             string actions = Msiinfo("export \"" + msi + "\" CustomAction");
             Assert.Contains("/S", actions);
@@ -121,13 +135,22 @@ namespace IBuilder.Tests
             string sequence = Msiinfo("export \"" + msi + "\" InstallExecuteSequence");
             Assert.Contains("&Feature2=3", sequence);
             Assert.Contains("!Feature2=3 AND &Feature2=2 AND (NOT APPVERSION", sequence);
+            // Install actions right after InstallFiles, uninstall actions right after InstallInitialize, each in its order.
+            var names = sequence.Split('\n').Skip(3).Select(l => l.Split('\t')).Where(r => r.Length == 3).OrderBy(r => int.Parse(r[2])).Select(r => r[0]).ToList();
+            var ids = names.Skip(names.IndexOf("InstallFiles") + 1).Take(2).Concat(names.Skip(names.IndexOf("InstallInitialize") + 1).Take(2)).ToList();
+            Assert.All(ids, id => Assert.StartsWith("CA", id));
+            Assert.Equal(ids.OrderBy(id => int.Parse(id.Substring(2))), ids);
+            Assert.True(names.FindLastIndex(a => a.StartsWith("CA")) < names.IndexOf("InstallFinalize"));
             Assert.DoesNotContain("ARPSYSTEMCOMPONENT", Msiinfo("export \"" + msi + "\" Property"));
             Assert.Contains("Intel;1033", Msiinfo("suminfo \"" + msi + "\""));
+            string identity = Identity(msi);
+            Assert.Contains("ProductCode\t" + package.Id, identity);
 
             foreach (var option in new[] { "checkBox64bit", "checkBoxPerUser", "checkBoxDoNotRegister" })
                 Get<CheckBox>(form, option).Checked = true;
             log = Build(form, "buildMSI_Click");
             Assert.True(log.Contains("Done"), log);
+            Assert.Equal(identity, Identity(msi));
             Assert.Contains("ARPSYSTEMCOMPONENT\t1", Msiinfo("export \"" + msi + "\" Property"));
             Assert.DoesNotContain("ALLUSERS", Msiinfo("export \"" + msi + "\" Property"));
             Assert.Contains("x64;1033", Msiinfo("suminfo \"" + msi + "\""));

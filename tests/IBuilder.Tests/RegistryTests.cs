@@ -73,6 +73,7 @@ namespace IBuilder.Tests
             Answer(Reply(DialogResult.Yes));
             Click(pane, "DeleteKeyMenuItem_Click");
             Assert.Single(hive.RegKeyItems[0].RegKeyItems);
+            Assert.Single(keys.Nodes[0].Nodes[0].Nodes[0].Nodes);
             tree.SelectedNode = tree.Nodes[0];
             CloseMain(form);
 

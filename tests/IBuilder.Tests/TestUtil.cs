@@ -177,6 +177,13 @@ namespace IBuilder.Tests
             return exe;
         }
 
+        /// <summary>The context menu on screen (Mono's ToolStripManager holds every tool strip made).</summary>
+        public static ContextMenuStrip ShownMenu()
+        {
+            var strips = (List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return strips.Select(w => w.Target).OfType<ContextMenuStrip>().Last(m => m.Visible);
+        }
+
         public static Action<Form> Reply(DialogResult result)
         {
             return f => f.DialogResult = result;
