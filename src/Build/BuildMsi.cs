@@ -293,15 +293,14 @@ namespace IBuilder
         /// </summary>
         void FixRegistry(string msi)
         {
-            var latin1 = Encoding.GetEncoding("ISO-8859-1");
-            var lines = Capture("msiinfo", string.Format("export \"{0}\" Registry", msi)).Replace("\r", "").Split('\n').Where(l => l.Length > 0).ToList();
+            var lines = ExportTable(msi, "Registry");
             if (lines.Count <= 3)
                 return;
             var rows = lines.Skip(3).Select(l => l.Split('\t')).ToList();
             foreach (var row in rows.Where(r => r[4].StartsWith("##")))
                 row[4] = row[4].Substring(1);
             string idt = Path.Combine(workDir, "Registry.idt");
-            File.WriteAllText(idt, string.Join("\r\n", lines.Take(3).Concat(rows.Select(r => string.Join("\t", r)))) + "\r\n", latin1);
+            File.WriteAllText(idt, string.Join("\r\n", lines.Take(3).Concat(rows.Select(r => string.Join("\t", r)))) + "\r\n", Encoding.GetEncoding("ISO-8859-1"));
             Run("msibuild", string.Format("\"{0}\" -i \"{1}\"", msi, idt));
         }
 
@@ -394,7 +393,7 @@ namespace IBuilder
             var tables = new List<string>();
             foreach (string table in new[] { "Directory", "Component", "File", "Registry", "Shortcut", "CustomAction", "Property", "AppSearch", "RegLocator", "RemoveFile" })
             {
-                var lines = Capture("msiinfo", string.Format("export \"{0}\" {1}", msi, table)).Replace("\r", "").Split('\n').Where(l => l.Length > 0).ToList();
+                var lines = ExportTable(msi, table);
                 if (lines.Count <= 3)
                     continue;
                 if (table == "Property")
@@ -403,7 +402,7 @@ namespace IBuilder
                 File.WriteAllText(idt, string.Join("\r\n", lines) + "\r\n");
                 tables.Add(idt);
             }
-            var components = Capture("msiinfo", string.Format("export \"{0}\" Component", msi)).Replace("\r", "").Split('\n').Skip(3).Where(l => l.Length > 0).Select(l => l.Split('\t')[0]);
+            var components = ExportTable(msi, "Component").Skip(3).Select(l => l.Split('\t')[0]);
             tables.Add(Idt("ModuleSignature", "ModuleID\tLanguage\tVersion", "s72\ti2\ts32", "ModuleSignature\tModuleID\tLanguage",
                 new[] { string.Join("\t", module, Lcid, package.Version) }));
             tables.Add(Idt("ModuleComponents", "Component\tModuleID\tLanguage", "s72\ts72\ti2", "ModuleComponents\tComponent\tModuleID\tLanguage",
@@ -424,6 +423,12 @@ namespace IBuilder
             string idt = Path.Combine(workDir, name + ".idt");
             File.WriteAllText(idt, string.Join("\r\n", new[] { columns, types, keys }.Concat(rows)) + "\r\n");
             return idt;
+        }
+
+        /// <summary>A table of the MSI as msiinfo exports it: the three header lines, then a line a row.</summary>
+        static List<string> ExportTable(string msi, string table)
+        {
+            return Capture("msiinfo", string.Format("export \"{0}\" {1}", msi, table)).Replace("\r", "").Split('\n').Where(l => l.Length > 0).ToList();
         }
 
         /// <summary>A tool's standard output, byte for byte (as Latin-1 text).</summary>
