@@ -548,7 +548,7 @@ namespace IBuilder
                 GlobalConfig.Config.PackageItems.Remove(pkgi);
                 GlobalConfig.SelectedPackageItem = null;
                 GlobalConfig.SelectedFeature = null;
-                treeView1.SelectedNode.Remove();
+                SelectAfterDelete(treeView1.SelectedNode);
                 
             }
             else if (treeView1.SelectedNode.Tag is FeatureItem)
@@ -559,8 +559,17 @@ namespace IBuilder
                 }
                 GlobalConfig.SelectedPackage.Features.Remove(GlobalConfig.SelectedFeature);
                 GlobalConfig.SelectedFeature = null;
-                treeView1.SelectedNode.Remove();
+                SelectAfterDelete(treeView1.SelectedNode);
             }
+        }
+
+        /// <summary>
+        /// Selects the next sibling, else the parent, as the Windows tree does, then removes the node.
+        /// </summary>
+        void SelectAfterDelete(TreeNode node)
+        {
+            treeView1.SelectedNode = node.NextNode ?? node.Parent;
+            node.Remove();
         }
 
         /// <summary>

@@ -399,7 +399,7 @@ namespace IBuilder
                 if (table == "Property")
                     lines = lines.Take(3).Concat(lines.Skip(3).Where(l => ownProperties.Contains(l.Split('\t')[0]))).ToList();
                 string idt = Path.Combine(workDir, table + ".idt");
-                File.WriteAllText(idt, string.Join("\r\n", lines) + "\r\n");
+                File.WriteAllText(idt, string.Join("\r\n", lines) + "\r\n", Encoding.GetEncoding("ISO-8859-1"));
                 tables.Add(idt);
             }
             var components = ExportTable(msi, "Component").Skip(3).Select(l => l.Split('\t')[0]);

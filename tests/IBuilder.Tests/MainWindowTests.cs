@@ -151,27 +151,33 @@ namespace IBuilder.Tests
             var form = StartMain();
             var tree = Tree(form);
             Call(form, "NewCustom");
-            var item = GlobalConfig.SelectedPackageItem;
             Call(form, "NewCustom");
+            var item = GlobalConfig.SelectedPackageItem;
             tree.SelectedNode = tree.Nodes[0].Nodes[1].Nodes[0];
             Answer(Reply(DialogResult.OK));
             Call(form, "Delete");
-            Assert.Empty(item.Package.Features);
+            Assert.Empty(GlobalConfig.Config.PackageItems[1].Package.Features);
             Assert.Empty(tree.Nodes[0].Nodes[1].Nodes);
+            // The deleted feature's package is selected, not the package below it.
+            Assert.Same(tree.Nodes[0].Nodes[1], tree.SelectedNode);
+            Assert.Same(GlobalConfig.Config.PackageItems[1], GlobalConfig.SelectedPackageItem);
 
-            tree.SelectedNode = tree.Nodes[0].Nodes[1];
+            tree.SelectedNode = tree.Nodes[0].Nodes[2];
             var seen = Answer(Reply(DialogResult.OK));
             Call(form, "Delete");
-            Assert.Contains("Package 'New Package' will be deleted.", seen[0]);
+            Assert.Contains("Package 'New Package #2' will be deleted.", seen[0]);
             Assert.False(Directory.Exists(Path.GetDirectoryName(item.Path)));
-            Assert.Equal(new[] { "Quick Start Example", "New Package #2" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
-            tree.SelectedNode = tree.Nodes[0].Nodes[1].Nodes[0].Nodes["Registry"];
+            Assert.Equal(new[] { "Quick Start Example", "New Package" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            // The last package's parent is selected, so there is nothing to build.
+            Assert.Same(tree.Nodes[0], tree.SelectedNode);
+            Assert.False(Get<ToolStripButton>(form, "toolStripButtonBuild").Enabled);
+            tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes[0].Nodes["Registry"];
             CloseMain(form);
 
             form = StartMain();
-            Assert.Equal(new[] { "Quick Start Example", "New Package #2" }, GlobalConfig.Config.PackageItems.Select(p => p.Name));
+            Assert.Equal(new[] { "Quick Start Example", "New Package" }, GlobalConfig.Config.PackageItems.Select(p => p.Name));
             Assert.Equal("Registry", Tree(form).SelectedNode.Name);
-            Assert.Equal("New Package #2", Tree(form).SelectedNode.Parent.Parent.Text);
+            Assert.Equal("Quick Start Example", Tree(form).SelectedNode.Parent.Parent.Text);
             CloseMain(form);
         }
 

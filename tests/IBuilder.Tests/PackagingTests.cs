@@ -161,10 +161,17 @@ namespace IBuilder.Tests
         public void MergeModuleHoldsTheModuleTablesAndCabinet()
         {
             string dir = NewDataDir();
-            var form = Open(MakePackage(dir));
+            var package = MakePackage(dir);
+            string strasse = Path.Combine(dir, "straße.txt");
+            File.WriteAllText(strasse, "s");
+            package.Features[0].DirItems[0].DirItems[0].FileItems.Add(new FileItem { Path = strasse });
+            package.Features[0].RegKeyItems[0].RegKeyItems[0].RegKeyItems[0].Values.Add(new RegValueItem { Name = "Lang", Type = RegValueType.String, Data = "Grüße" });
+            var form = Open(package);
             string log = Build(form, "buildMSM_Click");
             string msm = Path.Combine(GlobalConfig.SelectedPackageItem.GetBuildOutDir(), "My_App_sib.msm");
             Assert.True(File.Exists(msm), log);
+            Assert.Contains("straße.txt", Msiinfo("export \"" + msm + "\" File"));
+            Assert.Contains("Lang\tGrüße", Msiinfo("export \"" + msm + "\" Registry"));
             Assert.Contains("ModuleSignature", Msiinfo("tables \"" + msm + "\""));
             Assert.Contains("My_App.", Msiinfo("export \"" + msm + "\" ModuleSignature"));
             Assert.Contains("tool.dll", Msiinfo("export \"" + msm + "\" File"));
