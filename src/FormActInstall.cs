@@ -190,10 +190,9 @@ namespace IBuilder
             {
                 try
                 {
-                    // The stored script is kept compressed. It is unpacked for the recorder here,
-                    // and ImportSctipt compresses it again.
-                    script = SerializeTools.Decompress(script);
-                    File.WriteAllBytes(tmp, script);
+                    // The stored script is kept compressed. Only the recorder's copy is unpacked,
+                    // so a cancelled recording leaves the field as it was.
+                    File.WriteAllBytes(tmp, SerializeTools.Decompress(script));
                 }
                 catch (Exception ex)
                 {
@@ -226,6 +225,7 @@ namespace IBuilder
             }
             catch (Win32Exception ex)
             {
+                File.Delete(tmp);
                 // The user declined the elevation prompt, so the dialog returns without a message.
                 if (ex.NativeErrorCode == ERROR_CANCELLED)
                     return;
@@ -252,7 +252,10 @@ namespace IBuilder
             // The recorder reports a user cancel with the same code, and its output is not
             // imported.
             if (p.ExitCode == ERROR_CANCELLED)
+            {
+                File.Delete(tmp);
                 return;
+            }
 
             ImportSctipt(tmp);
 
@@ -285,7 +288,7 @@ namespace IBuilder
                 cm.Items.Add(smi);
             }
 
-            var pt = new Point(buttonBrowse.Location.X, buttonBrowse.Location.Y + buttonBrowse.Height);
+            var pt = new Point(buttonParams.Location.X, buttonParams.Location.Y + buttonParams.Height);
             cm.Show(this.PointToScreen(pt));
         }
 
@@ -486,6 +489,7 @@ namespace IBuilder
             try
             {
                 script = File.ReadAllBytes(tmpfile);
+                File.Delete(tmpfile);
             }
             catch (Exception ex)
             {

@@ -185,7 +185,7 @@ namespace IBuilder
 
             bool defactions_used = false;
             foreach (Data.FeatureItem feature in package.Features)
-                defactions_used = (feature.IntActionsOnInstall.Count != 0);
+                defactions_used |= (feature.IntActionsOnInstall.Count != 0);
 
             Data.IntAction ia = null;
             // When defactions_used is false, a placeholder action of type None is added to the
@@ -280,9 +280,12 @@ namespace IBuilder
             buttonExeFile.Enabled = true;
             buttonMsiFile.Enabled = true;
 
-            // Result codes: 0 is success, -1 is a validation error, -2 is a build error. Only -2
-            // sends a report and tracks a failure event. Both failures show the message box.
-            int nres = (int)e.Result;
+            // Result codes: 0 is success, -1 is a validation error, -2 is a build error, as is any
+            // other exception the build threw. Only -2 sends a report and tracks a failure event.
+            // Both failures show the message box.
+            if (e.Error != null)
+                textBox1.AppendText("Build Failed: " + e.Error.Message + Environment.NewLine);
+            int nres = e.Error != null ? -2 : (int)e.Result;
 
             if (nres != 0)
             {

@@ -254,8 +254,8 @@ namespace IBuilder
                 }
             }
 
-            // save changes
-            if (selectedPkgItem != null && GlobalConfig.SelectedPackageItem != null && selectedPkgItem != GlobalConfig.SelectedPackageItem)
+            // save changes, also when the root is selected
+            if (selectedPkgItem != null && selectedPkgItem != GlobalConfig.SelectedPackageItem)
             {
                 selectedPkgItem.SavePackage();
             }

@@ -64,6 +64,7 @@ namespace IBuilder
             else
             {
                 textBoxNme.Text = shortcut.Name;
+                iconindex = shortcut.IconIndex;
 
                 // The shortcut's package path is mapped back to the file on disk. If no item
                 // matches, sourcepath stays null and icon extraction below fails.
@@ -165,7 +166,8 @@ namespace IBuilder
         void UpdateButtonIcon(String filename, int icoidx)
         {
             // Reset first so that an index picked earlier is not saved with an .ico file or an
-            // icon from another exe.
+            // icon from another exe. A failed load restores it with the icon kept.
+            int previousindex = iconindex;
             iconindex = 0;
             try
             {
@@ -195,6 +197,7 @@ namespace IBuilder
             {
                 MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 // The button keeps its previous image when loading fails.
+                iconindex = previousindex;
                 return;
             }
 

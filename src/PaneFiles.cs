@@ -102,6 +102,8 @@ namespace IBuilder
             {
                 d.Name = name;
                 e.Node.Name = name;
+                // A label the cleanup changed is replaced by the name stored.
+                if (name != e.Label) { e.CancelEdit = true; e.Node.Text = name; }
             }
             else
             {

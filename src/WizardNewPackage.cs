@@ -279,7 +279,9 @@ namespace IBuilder
                     {
                         Ga.TrackEvent("use", "repack_failed_" + ret);
                     }
-                    
+                    // What a failed run imported is dropped, so a retry starts from an empty feature.
+                    feature.DirItems.Clear();
+                    feature.RegKeyItems.Clear();
                     e.Cancel = true;
                     return;
                 }                
@@ -470,6 +472,7 @@ namespace IBuilder
             }
             catch (System.ComponentModel.Win32Exception ex)
             {
+                File.Delete(outFile);
                 if (ex.NativeErrorCode == ERROR_CANCELLED)
                 {
                     return false;
@@ -501,12 +504,14 @@ namespace IBuilder
 
             if (process.ExitCode == ERROR_CANCELLED)
             {
+                File.Delete(outFile);
                 return false;
             }
             
             try
             {
                 script = File.ReadAllBytes(outFile);
+                File.Delete(outFile);
             }
             catch (Exception ex)
             {
@@ -587,8 +592,9 @@ namespace IBuilder
 
         private void wizardPageFinish_Initialize(object sender, AeroWizard.WizardPageInitEventArgs e)
         {
-            // The designer disables Back on the finish page. Only Custom turns it back on.
-            wizardPageFinish.AllowBack = createMethod == CreateMethod.Custom;
+            // The designer disables Back on the finish page. Only Custom chosen on the method page
+            // turns it back on; the Custom mode skips that page.
+            wizardPageFinish.AllowBack = createMethod == CreateMethod.Custom && wizardMode != WizardMode.Custom;
             if (radioButtonImportSnap.Checked)
             {
                 controlInfoText3.InfoText = Resources.infotextImportSnapFinish;

@@ -37,9 +37,11 @@ namespace IBuilder.Tools {
             if (info == null || !info.Exists || info.Length < 70000 || (DateTime.Now - info.LastWriteTime).Days > 1)
             {
                 Directory.CreateDirectory(installerpath);
-                FormDownload form = new FormDownload(installerURL, filepath);
-                // Null means the download dialog did not end with OK.
-                if (form.ShowDialog() != DialogResult.OK) { return null; }
+                using (FormDownload form = new FormDownload(installerURL, filepath))
+                {
+                    // Null means the download dialog did not end with OK.
+                    if (form.ShowDialog() != DialogResult.OK) { return null; }
+                }
             }
             return filepath;
         }

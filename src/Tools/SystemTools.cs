@@ -10,12 +10,14 @@ namespace IBuilder.Tools {
         /// administrators until the process is elevated.
         /// </summary>
         internal static bool IsAdmin() {
-            WindowsIdentity identity = WindowsIdentity.GetCurrent();
-            WindowsPrincipal principal = new WindowsPrincipal(identity);
-            if (principal.IsInRole(WindowsBuiltInRole.Administrator))
+            using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
             {
-                // User in an Administrator Group
-                return true;
+                WindowsPrincipal principal = new WindowsPrincipal(identity);
+                if (principal.IsInRole(WindowsBuiltInRole.Administrator))
+                {
+                    // User in an Administrator Group
+                    return true;
+                }
             }
             return false;
         }

@@ -218,6 +218,21 @@ namespace IBuilder.Tests
             Assert.Equal(installer.Length, new FileInfo(Path.Combine(Path.GetTempPath(), action.Id, "web.exe")).Length);
             Assert.True(action.UseScript);
             Assert.Contains("RUN web.exe", System.Text.Encoding.UTF8.GetString(Dorsalin.Tools.SerializeTools.Decompress(action.Script)));
+
+            // A recording that does not start leaves the saved script as it was.
+            byte[] recorded = Dorsalin.Tools.SerializeTools.Decompress(action.Script);
+            string recorder = Path.Combine(Application.StartupPath, "scriptrec.exe");
+            File.Move(recorder, recorder + ".off");
+            try
+            {
+                Assert.Throws<IntException>(() => Click(act, "buttonEditScript_Click"));
+            }
+            finally
+            {
+                File.Move(recorder + ".off", recorder);
+            }
+            Click(act, "buttonOK_Click");
+            Assert.Equal(recorded, Dorsalin.Tools.SerializeTools.Decompress(action.Script));
             act.Close();
             CloseMain(form);
         }

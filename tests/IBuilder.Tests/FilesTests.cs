@@ -181,7 +181,8 @@ namespace IBuilder.Tests
             FormMain form;
             var pane = OpenFiles(out form);
             string dir = TempDir();
-            string exe = NsisInstaller(dir, "app");
+            // A second icon, so the exe's own icon is picked at index 1.
+            string exe = NsisInstaller(dir, "app", "PEAddResource \"/usr/share/nsis/Contrib/Graphics/Icons/llama-blue.ico\" \"#Icon\" \"#200\"");
             var app = (DirItem)Node(pane, "ProgramFilesFolder", "[ProductName]").Tag;
             app.FileItems.Add(new FileItem { Path = exe });
             FolderTree(pane).SelectedNode = Node(pane, "ProgramFilesFolder", "[ProductName]");
@@ -207,14 +208,15 @@ namespace IBuilder.Tests
             {
                 var iconList = Get<ListView>(f, "listViewIcons");
                 icons = iconList.Items.Count;
-                iconList.Items[0].Selected = true;
+                iconList.Items[1].Selected = true;
                 Click(f, "buttonOK_Click");
             });
             Click(pane, "NewShortcutMenuItem_Click");
             Assert.Equal(3, seen.Count);
             var shortcut = app.Shortcuts.Single();
             Assert.True(stayed);
-            Assert.True(icons > 0);
+            Assert.Equal(2, icons);
+            Assert.Equal(1, shortcut.IconIndex);
             Assert.Equal("app", shortcut.Name);
             Assert.Equal(@"ProgramFilesFolder\[ProductName]\app.exe", shortcut.Path);
             Assert.Equal("-go", shortcut.Arguments);
@@ -229,6 +231,7 @@ namespace IBuilder.Tests
             Call(pane, "listView1_MouseDoubleClick", list, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
             Assert.Equal("Start", shortcut.Name);
             Assert.Equal("-go", shortcut.Arguments);
+            Assert.Equal(1, shortcut.IconIndex);
 
             File.Delete(exe);
             Click(pane, "RefreshMenuItem_Click");

@@ -132,7 +132,10 @@ namespace IBuilder.Tests
             Call(fpane, "textBoxName_Validated", null, System.EventArgs.Empty);
             Assert.Equal("main #2", pkgNode.Nodes[0].Text);
             Get<TextBox>(fpane, "textBoxDescription").Text = "Docs";
+            // Leaving the package for the root saves it.
+            tree.SelectedNode = tree.Nodes[0];
             tree.SelectedNode = tree.Nodes[0].Nodes[0];
+            Assert.Contains("<Description>Docs</Description>", File.ReadAllText(((PackageItem)pkgNode.Tag).Path));
             CloseMain(form);
 
             form = StartMain();

@@ -241,6 +241,17 @@ namespace IBuilder.Tests
             Assert.Contains("Build failed", seen.Single());
             form.Close();
 
+            // A recorded script that cannot be unpacked fails the build too.
+            File.WriteAllText(Path.Combine(dir, "tool.dll"), "tool");
+            package.Features[1].IntActionsOnInstall[0].UseScript = true;
+            package.Features[1].IntActionsOnInstall[0].Script = new byte[] { 1, 2, 3 };
+            form = Open(package);
+            seen.Clear();
+            log = Build(form, "buildMSI_Click", f => { seen.Add(MessageText(f)); f.DialogResult = DialogResult.OK; });
+            Assert.Contains("Build Failed: ", log);
+            Assert.Contains("Build failed", seen.Single());
+            form.Close();
+
             package.Features.Clear();
             Assert.Equal("The package has no features.", Assert.Throws<ValidationException>(() => new BuildNsis(package, Path.Combine(dir, "x.exe")).DoBuild()).Message);
             package.Features.Add(new FeatureItem { Name = "F" });

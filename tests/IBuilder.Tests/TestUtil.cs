@@ -167,11 +167,11 @@ namespace IBuilder.Tests
             return dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox)).Text;
         }
 
-        /// <summary>A small silent installer built with makensis.</summary>
-        public static string NsisInstaller(string dir, string name)
+        /// <summary>A small silent installer built with makensis; more is a line of its script.</summary>
+        public static string NsisInstaller(string dir, string name, string more = "")
         {
             string exe = Path.Combine(dir, name + ".exe");
-            File.WriteAllText(Path.Combine(dir, name + ".nsi"), "OutFile \"" + exe + "\"\nSilentInstall silent\nSection\nSectionEnd\n");
+            File.WriteAllText(Path.Combine(dir, name + ".nsi"), "OutFile \"" + exe + "\"\nSilentInstall silent\n" + more + "\nSection\nSectionEnd\n");
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("makensis", "-V1 \"" + Path.Combine(dir, name + ".nsi") + "\"") { UseShellExecute = false }).WaitForExit();
             File.Delete(Path.Combine(dir, name + ".nsi"));
             return exe;
