@@ -58,11 +58,11 @@ namespace IBuilder
         private ToolStripButton toolStripButtonHelp;
         private ToolStripSeparator toolStripSeparator6;
 
+        ImageList imgListTree = new ImageList();
         /// <summary>
         /// Stays true until FormMain_Load finishes, so SelectPane does not prompt about packages
         /// that failed to load while the saved selection is being restored.
         /// </summary>
-        ImageList imgListTree = new ImageList();
         bool loading = true;
 
         public FormMain()
@@ -323,7 +323,7 @@ namespace IBuilder
                         {
                             if(MessageBox.Show(string.Format("Failed to load {1}. {0}. Remove {1} from list?", pkgitem.LoadState, pkgitem.Name), Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes)
                             {
-                                GlobalConfig.Config.PackageItems.Remove((PackageItem)node.Tag);
+                                GlobalConfig.Config.PackageItems.Remove(pkgitem);
                                 node.Remove();
                             }
                             treeView1.SelectedNode = treeView1.Nodes[0];
@@ -747,7 +747,7 @@ namespace IBuilder
             {
                 // Deserialized only to check that the file is a package. The result is discarded,
                 // and LoadPackageItem loads it again from Path.
-                Package pkg = (Package)SerializeTools.ClassFromFile(ofDialog.FileName, typeof(Package).ToString());
+                SerializeTools.ClassFromFile(ofDialog.FileName, typeof(Package).ToString());
             }
             catch(Exception)
             {
