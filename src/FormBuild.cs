@@ -112,14 +112,12 @@ namespace IBuilder
 
         private void ValidateActions()
         {
-            int n = 0;
             foreach (var feature in package.Features)
             {
                 foreach (var action in feature.IntActionsOnInstall)
                 {
                     // The bIsUninstall flags are reset to match the list each action is in.
                     action.bIsUninstall = false;
-                    n++;
                 }
                 foreach (var action in feature.IntActionsOnUninstall)
                     action.bIsUninstall = true;
@@ -193,7 +191,7 @@ namespace IBuilder
             // package data is left as it was whether the build returns or throws.
             if (defactions_used == false && package.Features.Count != 0)
             {
-                ia = new IBuilder.Data.IntAction() { ActionType = Data.IntActionType.None, bIsUninstall = false, FailOnError = true };
+                ia = new Data.IntAction() { ActionType = Data.IntActionType.None, bIsUninstall = false, FailOnError = true };
                 package.Features[0].IntActionsOnInstall.Add(ia);
             }
 
@@ -219,8 +217,6 @@ namespace IBuilder
 
         private int DoBuildMsi(string outPath)
         {
-            int nres = 0;
-
             BuildMsi build_msi = new BuildMsi(package, outPath);
 
             // The build's console output goes to the log box. The redirection is process-wide and
@@ -243,13 +239,11 @@ namespace IBuilder
                 return -2;
             }
 
-            return nres;
+            return 0;
         }
 
         private int DoBuildNsis(string outPath)
         {
-            int nres = 0;
-
             BuildNsis build_nsis = new BuildNsis(package, outPath);
 
             Console.SetOut(new LogWriter(textBox1));
@@ -270,7 +264,7 @@ namespace IBuilder
                 return -2;
             }
 
-            return nres;
+            return 0;
         }
 
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
