@@ -71,8 +71,7 @@ namespace IBuilder
         {
             foreach (DirItem d in dirs)
             {
-                int n = 1;
-                TreeNode newnode = node.Nodes.Add(d.Name, d.Name, n, n);
+                TreeNode newnode = node.Nodes.Add(d.Name, d.Name, 1, 1);
                 newnode.Tag = d;
                 GetFolders(d.DirItems, newnode);
             }
@@ -228,7 +227,7 @@ namespace IBuilder
         {
             foreach (DirItem d in diritems)
             {
-                if ((object)d == (object)dir)
+                if (d == dir)
                 {
                     diritems.Remove(dir);
                     return;
@@ -496,7 +495,7 @@ namespace IBuilder
         {
             if (treeView1.SelectedNode == null)
                 return;
-            DirItem dirsel = (DirItem)(treeView1.SelectedNode.Tag);
+            DirItem dirsel = (DirItem)treeView1.SelectedNode.Tag;
             CommonOpenFileDialog openFileDialog = new CommonOpenFileDialog();
             openFileDialog.InitialDirectory = @"C:\Users";
             openFileDialog.IsFolderPicker = true;
@@ -613,8 +612,7 @@ namespace IBuilder
         {
             // Type-ahead jumps to the first name starting with the typed text, ignoring case. The
             // result is -1 when nothing matches.
-            int foundindex = fileItems.FindIndex(f => f.Name.StartsWith(e.Text, StringComparison.OrdinalIgnoreCase));
-            e.Index = foundindex;
+            e.Index = fileItems.FindIndex(f => f.Name.StartsWith(e.Text, StringComparison.OrdinalIgnoreCase));
         }
 
         private void listView1_ColumnClick(object sender, ColumnClickEventArgs e)
