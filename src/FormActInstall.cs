@@ -257,7 +257,7 @@ namespace IBuilder
                 return;
             }
 
-            ImportSctipt(tmp);
+            ImportScript(tmp);
 
         }
 
@@ -284,7 +284,7 @@ namespace IBuilder
 
             foreach (var item in GlobalConfig.silentinstalls.OrderBy(item => item.Key))
             {
-                var smi = new ToolStripMenuItem(item.Key, null, new EventHandler(SinstallerMenuItem_Click));
+                var smi = new ToolStripMenuItem(item.Key, null, new EventHandler(SilentInstallMenuItem_Click));
                 cm.Items.Add(smi);
             }
 
@@ -292,7 +292,7 @@ namespace IBuilder
             cm.Show(this.PointToScreen(pt));
         }
 
-        private void SinstallerMenuItem_Click(object sender, EventArgs e)
+        private void SilentInstallMenuItem_Click(object sender, EventArgs e)
         {
             var menu = sender as ToolStripMenuItem;
             var name = menu.Text;
@@ -484,7 +484,7 @@ namespace IBuilder
             }
         }
 
-        private void ImportSctipt(string tmpfile)
+        private void ImportScript(string tmpfile)
         {
             try
             {
@@ -507,7 +507,7 @@ namespace IBuilder
 
         private void textBoxFile_TextChanged(object sender, EventArgs e)
         {
-            CheckPathSheme();
+            CheckPathScheme();
         }
 
         /// <summary>
@@ -515,7 +515,7 @@ namespace IBuilder
         /// file, http or https URI. "C:\setup\a.msi" passes, but "C:/setup/a.msi" or a bare name
         /// with External selected turns red.
         /// </summary>
-        void CheckPathSheme()
+        void CheckPathScheme()
         {
             iswebpath = false;
             textBoxFile.ForeColor = DefaultForeColor;

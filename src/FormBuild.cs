@@ -41,7 +41,7 @@ namespace IBuilder
         private CheckBox checkBoxTestUIScript;
         private ToolTip toolTip1;
         private Button buttonExeFile;
-        private CheckBox checkBoxInstallPronpt;
+        private CheckBox checkBoxInstallPrompt;
 
         public FormBuild(Data.Package package, string buildnow = null)
         {
@@ -75,7 +75,7 @@ namespace IBuilder
 
             // This is set after the radio buttons, so their change handler does not overwrite it.
             if (radioButtonMinimalUI.Checked)
-                checkBoxInstallPronpt.Checked = package.InstallPrompt;
+                checkBoxInstallPrompt.Checked = package.InstallPrompt;
 
             // Test UI Script is shown only when an InstallApp or UninstallApp action uses a
             // script. Otherwise Debug is forced off, so the hidden option cannot affect the build.
@@ -149,7 +149,7 @@ namespace IBuilder
                 gainfo += "_vbs";
 
             package.MinimalUI = radioButtonMinimalUI.Checked;
-            package.InstallPrompt = package.MinimalUI && checkBoxInstallPronpt.Checked;
+            package.InstallPrompt = package.MinimalUI && checkBoxInstallPrompt.Checked;
 
             // Options are saved before the build starts.
             GlobalConfig.SaveConfig(false);
@@ -435,7 +435,7 @@ namespace IBuilder
             StartMsiexec(arguments, true);
         }
 
-        private void unstallMSIwithAdvancedLogging_Click(object sender, EventArgs e)
+        private void uninstallMSIwithAdvancedLogging_Click(object sender, EventArgs e)
         {
             msiexec_log = Path.GetTempFileName();
             string arguments = string.Format("/x \"{0}_sib.msi\" /lv \"{1}\"", outpath, msiexec_log);
@@ -516,7 +516,7 @@ namespace IBuilder
             ValidateDialogsOptions();
         }
 
-        private void radioButtonSeyupWizard_CheckedChanged(object sender, EventArgs e)
+        private void radioButtonSetupWizard_CheckedChanged(object sender, EventArgs e)
         {
             ValidateDialogsOptions();
         }
@@ -525,12 +525,12 @@ namespace IBuilder
         {
             // Install prompt applies only to No Dialog; folder and feature dialogs apply only to
             // Setup Wizard. Switching modes clears the options of the other mode.
-            checkBoxInstallPronpt.Enabled = radioButtonMinimalUI.Checked;
+            checkBoxInstallPrompt.Enabled = radioButtonMinimalUI.Checked;
 
             checkBoxDlgSelectFolder.Enabled = radioButtonSetupWizard.Checked;
             checkBoxDlgCustomize.Enabled = radioButtonSetupWizard.Checked;
             if (radioButtonSetupWizard.Checked)
-                checkBoxInstallPronpt.Checked = false;
+                checkBoxInstallPrompt.Checked = false;
             else
             {
                 checkBoxDlgSelectFolder.Checked = false;
@@ -566,7 +566,7 @@ namespace IBuilder
             this.components = new System.ComponentModel.Container();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.panelInstallerType = new System.Windows.Forms.Panel();
-            this.checkBoxInstallPronpt = new System.Windows.Forms.CheckBox();
+            this.checkBoxInstallPrompt = new System.Windows.Forms.CheckBox();
             this.radioButtonMinimalUI = new System.Windows.Forms.RadioButton();
             this.radioButtonSetupWizard = new System.Windows.Forms.RadioButton();
             this.checkBoxDlgSelectFolder = new System.Windows.Forms.CheckBox();
@@ -601,7 +601,7 @@ namespace IBuilder
             // 
             // panelInstallerType
             // 
-            this.panelInstallerType.Controls.Add(this.checkBoxInstallPronpt);
+            this.panelInstallerType.Controls.Add(this.checkBoxInstallPrompt);
             this.panelInstallerType.Controls.Add(this.radioButtonMinimalUI);
             this.panelInstallerType.Controls.Add(this.radioButtonSetupWizard);
             this.panelInstallerType.Controls.Add(this.checkBoxDlgSelectFolder);
@@ -612,15 +612,15 @@ namespace IBuilder
             this.panelInstallerType.Size = new System.Drawing.Size(256, 147);
             this.panelInstallerType.TabIndex = 1;
             // 
-            // checkBoxInstallPronpt
+            // checkBoxInstallPrompt
             // 
-            this.checkBoxInstallPronpt.AutoSize = true;
-            this.checkBoxInstallPronpt.Location = new System.Drawing.Point(70, 109);
-            this.checkBoxInstallPronpt.Name = "checkBoxInstallPronpt";
-            this.checkBoxInstallPronpt.Size = new System.Drawing.Size(133, 17);
-            this.checkBoxInstallPronpt.TabIndex = 5;
-            this.checkBoxInstallPronpt.Text = "Install prompt message";
-            this.checkBoxInstallPronpt.UseVisualStyleBackColor = true;
+            this.checkBoxInstallPrompt.AutoSize = true;
+            this.checkBoxInstallPrompt.Location = new System.Drawing.Point(70, 109);
+            this.checkBoxInstallPrompt.Name = "checkBoxInstallPrompt";
+            this.checkBoxInstallPrompt.Size = new System.Drawing.Size(133, 17);
+            this.checkBoxInstallPrompt.TabIndex = 5;
+            this.checkBoxInstallPrompt.Text = "Install prompt message";
+            this.checkBoxInstallPrompt.UseVisualStyleBackColor = true;
             // 
             // radioButtonMinimalUI
             // 
@@ -644,7 +644,7 @@ namespace IBuilder
             this.radioButtonSetupWizard.TabStop = true;
             this.radioButtonSetupWizard.Text = "Setup Wizard";
             this.radioButtonSetupWizard.UseVisualStyleBackColor = true;
-            this.radioButtonSetupWizard.CheckedChanged += new System.EventHandler(this.radioButtonSeyupWizard_CheckedChanged);
+            this.radioButtonSetupWizard.CheckedChanged += new System.EventHandler(this.radioButtonSetupWizard_CheckedChanged);
             // 
             // checkBoxDlgSelectFolder
             // 

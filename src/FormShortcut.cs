@@ -27,7 +27,7 @@ namespace IBuilder
         private TableLayoutPanel tableLayoutPanel1;
         private CheckBox checkBoxAdvertised;
         private TextBox textBoxComment;
-        private TextBox textBoxNme;
+        private TextBox textBoxName;
         private ContextMenuStrip contextMenuIcon;
         private ToolStripMenuItem browseIconMenuItem;
         private ToolStripMenuItem removeIconMenuItem;
@@ -59,11 +59,11 @@ namespace IBuilder
                 shortcut = new Data.Shortcut();
                 // Setting Text raises TextChanged, which is what enables OK. The designer starts
                 // it disabled, so an existing shortcut with a blank name keeps OK off.
-                textBoxNme.Text = "New Shortcut #1";
+                textBoxName.Text = "New Shortcut #1";
             }
             else
             {
-                textBoxNme.Text = shortcut.Name;
+                textBoxName.Text = shortcut.Name;
                 iconindex = shortcut.IconIndex;
 
                 // The shortcut's package path is mapped back to the file on disk. If no item
@@ -111,7 +111,7 @@ namespace IBuilder
                 return;
 
             textBoxTarget.Text = GlobalConfig.SelectedFeature.GetFilePath( dlg.TargetFile );
-            textBoxNme.Text = System.IO.Path.GetFileNameWithoutExtension(textBoxTarget.Text);
+            textBoxName.Text = System.IO.Path.GetFileNameWithoutExtension(textBoxTarget.Text);
             // textBoxTarget holds the package path, while sourcepath is the on-disk file used for
             // icon lookups.
             sourcepath = dlg.TargetFile.Path;
@@ -133,9 +133,9 @@ namespace IBuilder
         {
         }
 
-        private void textBoxNme_TextChanged(object sender, EventArgs e)
+        private void textBoxName_TextChanged(object sender, EventArgs e)
         {
-            buttonOK.Enabled = !String.IsNullOrWhiteSpace(textBoxNme.Text);
+            buttonOK.Enabled = !String.IsNullOrWhiteSpace(textBoxName.Text);
         }
 
         private void buttonIcon_Click(object sender, EventArgs e)
@@ -227,7 +227,7 @@ namespace IBuilder
                 return;
             }
 
-            shortcut.Name = textBoxNme.Text;
+            shortcut.Name = textBoxName.Text;
             shortcut.Path = textBoxTarget.Text;
             shortcut.Directory = textBoxDirectory.Text;
             shortcut.Arguments = textBoxArguments.Text;
@@ -288,7 +288,7 @@ namespace IBuilder
             this.buttonIcon = new Button();
             this.tableLayoutPanel1 = new TableLayoutPanel();
             this.textBoxComment = new TextBox();
-            this.textBoxNme = new TextBox();
+            this.textBoxName = new TextBox();
             this.checkBoxAdvertised = new CheckBox();
             this.contextMenuIcon = new ContextMenuStrip(this.components);
             this.browseIconMenuItem = new ToolStripMenuItem();
@@ -470,7 +470,7 @@ namespace IBuilder
             this.tableLayoutPanel1.Controls.Add(this.buttonTarget, 2, 1);
             this.tableLayoutPanel1.Controls.Add(label4, 0, 3);
             this.tableLayoutPanel1.Controls.Add(this.textBoxTarget, 1, 1);
-            this.tableLayoutPanel1.Controls.Add(this.textBoxNme, 1, 0);
+            this.tableLayoutPanel1.Controls.Add(this.textBoxName, 1, 0);
             this.tableLayoutPanel1.Controls.Add(this.textBoxArguments, 1, 3);
             this.tableLayoutPanel1.Controls.Add(this.buttonIcon, 1, 5);
             this.tableLayoutPanel1.Controls.Add(label5, 0, 5);
@@ -500,14 +500,14 @@ namespace IBuilder
             this.textBoxComment.Size = new Size(337, 20);
             this.textBoxComment.TabIndex = 6;
             // 
-            // textBoxNme
+            // textBoxName
             // 
-            this.textBoxNme.Dock = DockStyle.Fill;
-            this.textBoxNme.Location = new Point(93, 13);
-            this.textBoxNme.Name = "textBoxNme";
-            this.textBoxNme.Size = new Size(337, 20);
-            this.textBoxNme.TabIndex = 0;
-            this.textBoxNme.TextChanged += new EventHandler(this.textBoxNme_TextChanged);
+            this.textBoxName.Dock = DockStyle.Fill;
+            this.textBoxName.Location = new Point(93, 13);
+            this.textBoxName.Name = "textBoxName";
+            this.textBoxName.Size = new Size(337, 20);
+            this.textBoxName.TabIndex = 0;
+            this.textBoxName.TextChanged += new EventHandler(this.textBoxName_TextChanged);
             // 
             // checkBoxAdvertised
             // 

@@ -377,7 +377,7 @@ namespace IBuilder
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            this.Load += new System.EventHandler(this.AeroWizard1_Load);
+            this.Load += new System.EventHandler(this.WizardNewPackage_Load);
             ((System.ComponentModel.ISupportInitialize)(this.wizardControl1)).EndInit();
             this.wizardPageMethod.ResumeLayout(false);
             this.wizardPageMethod.PerformLayout();

@@ -88,7 +88,7 @@ namespace IBuilder
             feature.Name = "New Feature";         
         }
 
-        private void AeroWizard1_Load(object sender, EventArgs e)
+        private void WizardNewPackage_Load(object sender, EventArgs e)
         {
             panelWrap.Visible = false;
         }

@@ -227,7 +227,7 @@ namespace IBuilder.Tests
             var images = Get<ImageList>(pane, "imageListView");
             Assert.Equal(images.Images.IndexOfKey("img_shortcut"), list.Items[0].ImageIndex);
             list.SelectedIndices.Add(0);
-            Answer(f => { Get<TextBox>(f, "textBoxNme").Text = "Start"; Click(f, "buttonOK_Click"); });
+            Answer(f => { Get<TextBox>(f, "textBoxName").Text = "Start"; Click(f, "buttonOK_Click"); });
             Call(pane, "listView1_MouseDoubleClick", list, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
             Assert.Equal("Start", shortcut.Name);
             Assert.Equal("-go", shortcut.Arguments);

@@ -194,7 +194,7 @@ namespace IBuilder.Tests
                 package.InstallPrompt = choice[3];
                 var form = Open(package);
                 if (choice[3])
-                    Get<CheckBox>(form, "checkBoxInstallPronpt").Checked = true;
+                    Get<CheckBox>(form, "checkBoxInstallPrompt").Checked = true;
                 string log = Build(form, "buildEXE_Click");
                 Assert.True(File.Exists(exe), log);
                 Assert.StartsWith("MZ", File.ReadAllText(exe).Substring(0, 2));
