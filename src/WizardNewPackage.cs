@@ -42,23 +42,19 @@ namespace IBuilder
         public CreateMethod CMethod
         {
             get { return createMethod; }
-            set { ; }
         }
 
         public Package Package 
         { 
             get { return package; }
-            set { ; } 
         }
         public FeatureItem Feature
         {
             get { return feature; }
-            set { ; }
         }
         public bool NewPackage
         {
             get { return newpackage; }
-            set { ; }
         }
 
         /// <summary>
